@@ -1,0 +1,59 @@
+using System;
+using System.Collections;
+using System.Data.SQLite;
+
+namespace Error
+{
+    /// <summary>
+    /// Loaded once per process; later changes to T_Error are not seen.
+    /// </summary>
+    public class ClsTypeError
+    {
+        private static ClsTypeError _objErrores;
+        private readonly Hashtable _arrErrores = new Hashtable();
+
+        private ClsTypeError()
+        {
+            try
+            {
+                using (var objConn = new SQLiteConnection { ConnectionString = @"Data Source=.\_db.s3db;Version=3;" })
+                {
+                    objConn.Open();
+
+                    var sqlComm = objConn.CreateCommand();
+                    sqlComm.CommandText = "SELECT ErrorCodigo, ErrorDesc FROM T_Error";
+                    var sqlReader = sqlComm.ExecuteReader();
+                    while (sqlReader.Read())
+                    {
+                        var id = sqlReader.GetInt64(0);
+                        var desc = sqlReader.GetString(1);
+                        // Keys are boxed long values, so lookups must use a long, not an int. A
+                        // duplicate code throws and stops loading, leaving the rows read so far.
+                        _arrErrores.Add(id, desc);
+                    }
+                    sqlComm.Dispose();
+                    objConn.Close();
+                }
+            }
+            catch
+            {
+            }
+        }
+
+        public Hashtable ArrErrores {
+            get { return _arrErrores; }
+        }
+
+        public static ClsTypeError Instancia()
+        {
+            // Not synchronized; two threads can each build an instance on first use.
+            return _objErrores ?? (_objErrores = new ClsTypeError());
+        }
+
+        public static string ErrorDesc(long intErrorId)
+        {
+            // Always returns this text; the argument is not used.
+            return "Error no definido";
+        }
+    }
+}
