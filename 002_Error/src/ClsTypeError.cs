@@ -16,7 +16,7 @@ namespace Error
         {
             try
             {
-                using (var objConn = new SQLiteConnection { ConnectionString = @"Data Source=.\_db.s3db;Version=3;" })
+                using (var objConn = new SQLiteConnection { ConnectionString = @"Data Source=_db.s3db;Version=3;" })
                 {
                     objConn.Open();
 
@@ -52,8 +52,9 @@ namespace Error
 
         public static string ErrorDesc(long intErrorId)
         {
-            // Always returns this text; the argument is not used.
-            return "Error no definido";
+            // The description loaded from T_Error for that code, or the generic text when there is none.
+            var desc = Instancia().ArrErrores[intErrorId] as string;
+            return desc ?? "Error no definido";
         }
     }
 }

@@ -42,7 +42,7 @@ namespace Error
                 // executable's folder.
                 using (var objConn = new SQLiteConnection
                 {
-                    ConnectionString = @"Data Source=.\_db.s3db;Version=3;"
+                    ConnectionString = @"Data Source=_db.s3db;Version=3;"
                 })
                 {
                     objConn.Open();
