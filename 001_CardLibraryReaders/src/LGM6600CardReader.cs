@@ -1,6 +1,5 @@
 using System;
 using CV6600Library;
-using CardLibrary.Exceptions;
 using CardLibrary.Cards;
 namespace CardLibrary.Readers
 {
