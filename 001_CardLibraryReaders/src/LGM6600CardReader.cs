@@ -47,7 +47,8 @@ namespace CardLibrary.Readers
       // length, which sizes the copy below.
       byte[] tam = new byte[] { 0x08 };
       byte[] id = new byte[8];
-      LGM6600.MF_HLRequest(0, 0, tam, id);
+      if (LGM6600.MF_HLRequest(0, 0, tam, id) != 0)
+        return null;
       // If the returned length exceeds 8 the copy throws, since id holds only 8 bytes.
       byte[] id_red = new byte[tam[0]];
       Array.Copy(id, id_red, id_red.Length);

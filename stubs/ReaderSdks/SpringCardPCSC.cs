@@ -42,7 +42,7 @@ namespace SpringCardPCSC
     {
         private readonly byte[] bytes;
 
-        public CardBuffer(byte[] bytes) { this.bytes = bytes ?? new byte[0]; }
+        internal CardBuffer(byte[] bytes) { this.bytes = bytes ?? new byte[0]; }
 
         public int Size => bytes.Length;
     }
