@@ -95,6 +95,7 @@ namespace Tests.IxreTix
         {
             sectorKey = new byte[] { 0x11, 0x22, 0x33, 0x44, 0x55, 0x66 };
             Patch(5 * 64 + 48, sectorKey);
+            Patch(5 * 64 + 58, sectorKey);
             Open(ri);
             Click(ed, "button1_Click");
 
@@ -152,20 +153,22 @@ namespace Tests.IxreTix
             Open();
             Click(ed, "button1_Click");
             var uid = Blocks(0, 1);
-            byte[] b(char c) => Enumerable.Repeat((byte)c, 16).ToArray();
+            byte[] b(string texto) => Encoding.ASCII.GetBytes(texto.PadRight(16, '\0'));
+            // Typed at the end of each box, as after a click in it: an empty block's box holds no text.
+            void Type(string box, string texto) => F<Control>(F<blockData>(ed, box), "textdata").Text += texto;
 
             Show(3, -1);
-            F<blockData>(ed, "sectorBloque1").Datos = b('A');
-            F<blockData>(ed, "sectorBloque2").Datos = b('B');
-            F<blockData>(ed, "sectorBloque3").Datos = b('C');
+            Type("sectorBloque1", "Uno");
+            Type("sectorBloque2", "Dos");
+            Type("sectorBloque3", "Tres");
             Click(ed, "btnEscribirSector_Click");
-            Assert.Equal(b('A').Concat(b('B')).Concat(b('C')), Blocks(12, 3));
+            Assert.Equal(b("Uno").Concat(b("Dos")).Concat(b("Tres")), Blocks(12, 3));
 
             Show(0, -1);
-            F<blockData>(ed, "sectorBloque2").Datos = b('X');
-            F<blockData>(ed, "sectorBloque3").Datos = b('Y');
+            F<blockData>(ed, "sectorBloque2").Datos = b("X");
+            F<blockData>(ed, "sectorBloque3").Datos = b("Y");
             Click(ed, "btnEscribirSector_Click");
-            Assert.Equal(uid.Concat(b('X')).Concat(b('Y')), Blocks(0, 3));
+            Assert.Equal(uid.Concat(b("X")).Concat(b("Y")), Blocks(0, 3));
             Assert.Equal(2, messages.Count(m => m == global::IxreTix.localization.strings.DatosEscritos));
         }
 
@@ -192,6 +195,7 @@ namespace Tests.IxreTix
             Click(ed, "button1_Click");
             Assert.Null(Read(1, out var estado));
             Assert.Equal(dataSector.EstadoSector.Vacio, estado);
+            Assert.Equal(Cursors.Default, ed.Cursor);
 
             F<MaskedHexBox>(Data, "txtPassword").Text = "FF FF FF FF FF FF";
             Click(ed, "button1_Click");

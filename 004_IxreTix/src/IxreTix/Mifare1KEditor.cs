@@ -96,6 +96,7 @@ namespace IxreTix {
       }
       catch (Exception ex) {
         MessageBox.Show(ex.Message);
+        this.Cursor = Cursors.Default;
         return;
       }
 

@@ -65,9 +65,8 @@ namespace TextBoxUtils
                 CharPoint caretPos = CharPoint.Empty;
                 HandleRef refPanel = new HandleRef(this, this.Handle);
                 int currentLine = (int)SendMessage(refPanel, EM_LINEFROMCHAR, -1, 0);
-                // Only the low word of the EM_GETSEL result is kept, which is the selection start;
-                // positions beyond 65535 would be cut off.
-                int charPos = ((int)SendMessage(refPanel, EM_GETSEL, 0, 0)) & 0xffff;
+                // The selection start, as the low word of EM_GETSEL gives it (SendMessage answers 0 under Mono).
+                int charPos = this.SelectionStart;
                 // With -1, EM_LINEINDEX and EM_LINEFROMCHAR use the line holding the caret, so the
                 // difference gives the column, e.g. start 12, line index 10 gives column 2.
                 int startIdxOfLine = (int)SendMessage(refPanel, EM_LINEINDEX, -1, 0);

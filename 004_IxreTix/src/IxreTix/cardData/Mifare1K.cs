@@ -1,5 +1,6 @@
 using System;
 using System.Drawing;
+using System.Linq;
 using System.Windows.Forms;
 using IxreTix.code;
 
@@ -12,7 +13,7 @@ namespace IxreTix.cardData
     class Mifare1K : UserControl
     {
         private byte[][] datos = new byte[16][];
-        private dataSector.EstadoSector[] estados = new dataSector.EstadoSector[16];
+        private dataSector.EstadoSector[] estados = Enumerable.Repeat(dataSector.EstadoSector.Vacio, 16).ToArray();
 
         private IxreTix.controls.CardInfo cardInfo;
         private Label label1;

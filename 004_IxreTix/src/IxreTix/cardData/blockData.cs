@@ -178,7 +178,7 @@ namespace IxreTix.cardData
             mascara = System.Text.Encoding.ASCII.GetString(datos);
             // An all-zero or all-whitespace block shows as empty text. Otherwise each 0x00 is
             // shown as a space.
-            if (mascara.Trim() == string.Empty)
+            if (mascara.Replace('\0', ' ').Trim() == string.Empty)
             {
                 textdata.Text = string.Empty;
             } else {
