@@ -29,6 +29,15 @@ namespace ImageProcessing
 			previousBitmap = new Bitmap(CurrentBitmap);
 		}
 
+		/// <summary>Brings back the bitmap RestorePrevious kept before the last edit.</summary>
+		public void Undo()
+		{
+			if (previousBitmap == null)
+				return;
+			CurrentBitmap = previousBitmap;
+			previousBitmap = null;
+		}
+
 		/// <summary>Adds value (-255 to 255) to each colour channel.</summary>
 		public void SetBrightness(int value)
 		{
@@ -113,7 +122,8 @@ namespace ImageProcessing
 
 		public void RotateFlip(RotateFlipType type)
 		{
-			CurrentBitmap = new Bitmap(CurrentBitmap);
+			// A clone: libgdiplus leaves a bitmap that a Graphics has drawn on unflipped.
+			CurrentBitmap = (Bitmap)CurrentBitmap.Clone();
 			CurrentBitmap.RotateFlip(type);
 		}
 

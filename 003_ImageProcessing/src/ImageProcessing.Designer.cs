@@ -58,7 +58,28 @@ namespace ImageProcessing
             this.toolStripSeparator1 = new System.Windows.Forms.ToolStripSeparator();
             this.toolStripSeparator2 = new System.Windows.Forms.ToolStripSeparator();
             this.toolStripSeparator3 = new System.Windows.Forms.ToolStripSeparator();
+            this.contextMenuStrip1 = new System.Windows.Forms.ContextMenuStrip(this.components);
+            this.menuItemUndo2 = new System.Windows.Forms.ToolStripMenuItem();
+            this.menuItemClearImage2 = new System.Windows.Forms.ToolStripMenuItem();
+            this.menuItemResize2 = new System.Windows.Forms.ToolStripMenuItem();
+            this.menuItemRotate2 = new System.Windows.Forms.ToolStripMenuItem();
+            this.menuItemRotate90_ = new System.Windows.Forms.ToolStripMenuItem();
+            this.menuItemRotate180_ = new System.Windows.Forms.ToolStripMenuItem();
+            this.menuItemRotate270_ = new System.Windows.Forms.ToolStripMenuItem();
+            this.menuItemFlip2 = new System.Windows.Forms.ToolStripMenuItem();
+            this.menuItemFlipH2 = new System.Windows.Forms.ToolStripMenuItem();
+            this.menuItemFlipV2 = new System.Windows.Forms.ToolStripMenuItem();
+            this.menuItemCrop2 = new System.Windows.Forms.ToolStripMenuItem();
+            this.menuItemInsert2 = new System.Windows.Forms.ToolStripMenuItem();
+            this.menuItemInsertText2 = new System.Windows.Forms.ToolStripMenuItem();
+            this.menuItemInsertImage2 = new System.Windows.Forms.ToolStripMenuItem();
+            this.menuItemInsertShape2 = new System.Windows.Forms.ToolStripMenuItem();
+            this.menuItemSaveChanges = new System.Windows.Forms.ToolStripMenuItem();
+            this.menuItemExit2 = new System.Windows.Forms.ToolStripMenuItem();
+            this.toolStripSeparator4 = new System.Windows.Forms.ToolStripSeparator();
+            this.toolStripSeparator5 = new System.Windows.Forms.ToolStripSeparator();
             this.panel1.SuspendLayout();
+            this.contextMenuStrip1.SuspendLayout();
             this.toolStripEx2.SuspendLayout();
             this.SuspendLayout();
             // 
@@ -304,6 +325,141 @@ namespace ImageProcessing
             this.toolStripSeparator3.Name = "toolStripSeparator3";
             resources.ApplyResources(this.toolStripSeparator3, "toolStripSeparator3");
             // 
+            // contextMenuStrip1
+            // 
+            this.contextMenuStrip1.Items.AddRange(new System.Windows.Forms.ToolStripItem[] {
+            this.menuItemUndo2,
+            this.toolStripSeparator4,
+            this.menuItemClearImage2,
+            this.menuItemResize2,
+            this.menuItemRotate2,
+            this.menuItemFlip2,
+            this.menuItemCrop2,
+            this.menuItemInsert2,
+            this.toolStripSeparator5,
+            this.menuItemSaveChanges,
+            this.menuItemExit2});
+            this.contextMenuStrip1.Name = "contextMenuStrip1";
+            resources.ApplyResources(this.contextMenuStrip1, "contextMenuStrip1");
+            // 
+            // menuItemUndo2
+            // 
+            this.menuItemUndo2.Name = "menuItemUndo2";
+            resources.ApplyResources(this.menuItemUndo2, "menuItemUndo2");
+            this.menuItemUndo2.Click += new System.EventHandler(this.menuItemUndo2_Click);
+            // 
+            // menuItemClearImage2
+            // 
+            this.menuItemClearImage2.Name = "menuItemClearImage2";
+            resources.ApplyResources(this.menuItemClearImage2, "menuItemClearImage2");
+            this.menuItemClearImage2.Click += new System.EventHandler(this.menuItemClearImage2_Click);
+            // 
+            // menuItemResize2
+            // 
+            this.menuItemResize2.Name = "menuItemResize2";
+            resources.ApplyResources(this.menuItemResize2, "menuItemResize2");
+            this.menuItemResize2.Click += new System.EventHandler(this.menuItemResize2_Click);
+            // 
+            // menuItemRotate2
+            // 
+            this.menuItemRotate2.DropDownItems.AddRange(new System.Windows.Forms.ToolStripItem[] {
+            this.menuItemRotate90_,
+            this.menuItemRotate180_,
+            this.menuItemRotate270_});
+            this.menuItemRotate2.Name = "menuItemRotate2";
+            resources.ApplyResources(this.menuItemRotate2, "menuItemRotate2");
+            // 
+            // menuItemRotate90_
+            // 
+            this.menuItemRotate90_.Name = "menuItemRotate90_";
+            resources.ApplyResources(this.menuItemRotate90_, "menuItemRotate90_");
+            this.menuItemRotate90_.Click += new System.EventHandler(this.menuItemRotate90__Click);
+            // 
+            // menuItemRotate180_
+            // 
+            this.menuItemRotate180_.Name = "menuItemRotate180_";
+            resources.ApplyResources(this.menuItemRotate180_, "menuItemRotate180_");
+            this.menuItemRotate180_.Click += new System.EventHandler(this.menuItemRotate180__Click);
+            // 
+            // menuItemRotate270_
+            // 
+            this.menuItemRotate270_.Name = "menuItemRotate270_";
+            resources.ApplyResources(this.menuItemRotate270_, "menuItemRotate270_");
+            this.menuItemRotate270_.Click += new System.EventHandler(this.menuItemRotate270__Click);
+            // 
+            // menuItemFlip2
+            // 
+            this.menuItemFlip2.DropDownItems.AddRange(new System.Windows.Forms.ToolStripItem[] {
+            this.menuItemFlipH2,
+            this.menuItemFlipV2});
+            this.menuItemFlip2.Name = "menuItemFlip2";
+            resources.ApplyResources(this.menuItemFlip2, "menuItemFlip2");
+            // 
+            // menuItemFlipH2
+            // 
+            this.menuItemFlipH2.Name = "menuItemFlipH2";
+            resources.ApplyResources(this.menuItemFlipH2, "menuItemFlipH2");
+            this.menuItemFlipH2.Click += new System.EventHandler(this.menuItemFlipH2_Click);
+            // 
+            // menuItemFlipV2
+            // 
+            this.menuItemFlipV2.Name = "menuItemFlipV2";
+            resources.ApplyResources(this.menuItemFlipV2, "menuItemFlipV2");
+            this.menuItemFlipV2.Click += new System.EventHandler(this.menuItemFlipV2_Click);
+            // 
+            // menuItemCrop2
+            // 
+            this.menuItemCrop2.Name = "menuItemCrop2";
+            resources.ApplyResources(this.menuItemCrop2, "menuItemCrop2");
+            this.menuItemCrop2.Click += new System.EventHandler(this.menuItemCrop2_Click);
+            // 
+            // menuItemInsert2
+            // 
+            this.menuItemInsert2.DropDownItems.AddRange(new System.Windows.Forms.ToolStripItem[] {
+            this.menuItemInsertText2,
+            this.menuItemInsertImage2,
+            this.menuItemInsertShape2});
+            this.menuItemInsert2.Name = "menuItemInsert2";
+            resources.ApplyResources(this.menuItemInsert2, "menuItemInsert2");
+            // 
+            // menuItemInsertText2
+            // 
+            this.menuItemInsertText2.Name = "menuItemInsertText2";
+            resources.ApplyResources(this.menuItemInsertText2, "menuItemInsertText2");
+            this.menuItemInsertText2.Click += new System.EventHandler(this.menuItemInsertText2_Click);
+            // 
+            // menuItemInsertImage2
+            // 
+            this.menuItemInsertImage2.Name = "menuItemInsertImage2";
+            resources.ApplyResources(this.menuItemInsertImage2, "menuItemInsertImage2");
+            this.menuItemInsertImage2.Click += new System.EventHandler(this.menuItemInsertImage2_Click);
+            // 
+            // menuItemInsertShape2
+            // 
+            this.menuItemInsertShape2.Name = "menuItemInsertShape2";
+            resources.ApplyResources(this.menuItemInsertShape2, "menuItemInsertShape2");
+            this.menuItemInsertShape2.Click += new System.EventHandler(this.menuItemInsertShape2_Click);
+            // 
+            // menuItemSaveChanges
+            // 
+            this.menuItemSaveChanges.Name = "menuItemSaveChanges";
+            resources.ApplyResources(this.menuItemSaveChanges, "menuItemSaveChanges");
+            this.menuItemSaveChanges.Click += new System.EventHandler(this.menuItemSaveChanges_Click);
+            // 
+            // menuItemExit2
+            // 
+            this.menuItemExit2.Name = "menuItemExit2";
+            resources.ApplyResources(this.menuItemExit2, "menuItemExit2");
+            this.menuItemExit2.Click += new System.EventHandler(this.menuItemExit2_Click);
+            // 
+            // toolStripSeparator4
+            // 
+            this.toolStripSeparator4.Name = "toolStripSeparator4";
+            // 
+            // toolStripSeparator5
+            // 
+            this.toolStripSeparator5.Name = "toolStripSeparator5";
+            // 
             // ImageProcessing
             // 
             resources.ApplyResources(this, "$this");
@@ -311,11 +467,13 @@ namespace ImageProcessing
             this.BackColor = System.Drawing.SystemColors.Control;
             this.Controls.Add(this.toolStripEx2);
             this.Controls.Add(this.panel1);
+            this.ContextMenuStrip = this.contextMenuStrip1;
             this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.Fixed3D;
             this.MaximizeBox = false;
             this.Name = "ImageProcessing";
             this.Load += new System.EventHandler(this.ImageProcessing_Load);
             this.Paint += new System.Windows.Forms.PaintEventHandler(this.ImageProcessing_Paint);
+            this.contextMenuStrip1.ResumeLayout(false);
             this.panel1.ResumeLayout(false);
             this.toolStripEx2.ResumeLayout(false);
             this.toolStripEx2.PerformLayout();
@@ -353,5 +511,25 @@ namespace ImageProcessing
         private System.Windows.Forms.ToolStripSeparator toolStripSeparator3;
         private System.Windows.Forms.ToolStripSeparator toolStripSeparator1;
         private System.Windows.Forms.ToolStripSeparator toolStripSeparator2;
+        private System.Windows.Forms.ContextMenuStrip contextMenuStrip1;
+        private System.Windows.Forms.ToolStripMenuItem menuItemUndo2;
+        private System.Windows.Forms.ToolStripMenuItem menuItemClearImage2;
+        private System.Windows.Forms.ToolStripMenuItem menuItemResize2;
+        private System.Windows.Forms.ToolStripMenuItem menuItemRotate2;
+        private System.Windows.Forms.ToolStripMenuItem menuItemRotate90_;
+        private System.Windows.Forms.ToolStripMenuItem menuItemRotate180_;
+        private System.Windows.Forms.ToolStripMenuItem menuItemRotate270_;
+        private System.Windows.Forms.ToolStripMenuItem menuItemFlip2;
+        private System.Windows.Forms.ToolStripMenuItem menuItemFlipH2;
+        private System.Windows.Forms.ToolStripMenuItem menuItemFlipV2;
+        private System.Windows.Forms.ToolStripMenuItem menuItemCrop2;
+        private System.Windows.Forms.ToolStripMenuItem menuItemInsert2;
+        private System.Windows.Forms.ToolStripMenuItem menuItemInsertText2;
+        private System.Windows.Forms.ToolStripMenuItem menuItemInsertImage2;
+        private System.Windows.Forms.ToolStripMenuItem menuItemInsertShape2;
+        private System.Windows.Forms.ToolStripMenuItem menuItemSaveChanges;
+        private System.Windows.Forms.ToolStripMenuItem menuItemExit2;
+        private System.Windows.Forms.ToolStripSeparator toolStripSeparator4;
+        private System.Windows.Forms.ToolStripSeparator toolStripSeparator5;
     }
 }

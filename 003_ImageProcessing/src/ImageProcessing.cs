@@ -119,6 +119,8 @@ namespace ImageProcessing
 
 		private void menuItemUndo2_Click(object sender, System.EventArgs e)
 		{
+			imageHandler.Undo();
+			this.Invalidate();
 		}
 
 		private void menuItemClearImage2_Click(object sender, System.EventArgs e)
@@ -150,6 +152,7 @@ namespace ImageProcessing
 
 		private void menuItemRotate90__Click(object sender, System.EventArgs e)
 		{
+			imageHandler.RestorePrevious();
 			imageHandler.RotateFlip(RotateFlipType.Rotate90FlipNone);
 			// A 90 or 270 degree turn swaps width and height, so every rotate and flip recomputes
 			// the scroll range from the new size.
@@ -160,6 +163,7 @@ namespace ImageProcessing
 
 		private void menuItemRotate180__Click(object sender, System.EventArgs e)
 		{
+			imageHandler.RestorePrevious();
 			imageHandler.RotateFlip(RotateFlipType.Rotate180FlipNone);
 			this.AutoScroll = true;
 			this.AutoScrollMinSize = new Size(Convert.ToInt32(imageHandler.CurrentBitmap.Width * zoomFactor), Convert.ToInt32(imageHandler.CurrentBitmap.Height * zoomFactor));
@@ -168,6 +172,7 @@ namespace ImageProcessing
 
 		private void menuItemRotate270__Click(object sender, System.EventArgs e)
 		{
+			imageHandler.RestorePrevious();
 			imageHandler.RotateFlip(RotateFlipType.Rotate270FlipNone);
 			this.AutoScroll = true;
 			this.AutoScrollMinSize = new Size(Convert.ToInt32(imageHandler.CurrentBitmap.Width * zoomFactor), Convert.ToInt32(imageHandler.CurrentBitmap.Height * zoomFactor));
@@ -176,6 +181,7 @@ namespace ImageProcessing
 
 		private void menuItemFlipH2_Click(object sender, System.EventArgs e)
 		{
+			imageHandler.RestorePrevious();
 			imageHandler.RotateFlip(RotateFlipType.RotateNoneFlipX);
 			this.AutoScroll = true;
 			this.AutoScrollMinSize = new Size(Convert.ToInt32(imageHandler.CurrentBitmap.Width * zoomFactor), Convert.ToInt32(imageHandler.CurrentBitmap.Height * zoomFactor));
@@ -184,6 +190,7 @@ namespace ImageProcessing
 
 		private void menuItemFlipV2_Click(object sender, System.EventArgs e)
 		{
+			imageHandler.RestorePrevious();
 			// Rotating 180 degrees and flipping on X gives a vertical flip.
 			imageHandler.RotateFlip(RotateFlipType.Rotate180FlipX);
 			this.AutoScroll = true;

@@ -26,6 +26,15 @@ namespace Tests.ImageProcessing
             return b;
         }
 
+        /// <summary>A white picture drawn through a Graphics, as the dialog's edits leave it.</summary>
+        static Bitmap Blank(int width, int height)
+        {
+            var b = new Bitmap(width, height);
+            using (Graphics g = Graphics.FromImage(b))
+                g.Clear(Color.White);
+            return b;
+        }
+
         static readonly Color Orange = Color.FromArgb(200, 100, 50);
 
         static object Field(object o, string name)
@@ -40,7 +49,11 @@ namespace Tests.ImageProcessing
 
         static void Click(Dialog d, string item)
         {
-            ((ToolStripItem)Field(d, item)).PerformClick();
+            object o = Field(d, item);
+            if (o is Button button)
+                button.PerformClick();
+            else
+                ((ToolStripItem)o).PerformClick();
         }
 
         /// <summary>Runs act once from the message loop, after ShowDialog has started.</summary>
@@ -84,7 +97,7 @@ namespace Tests.ImageProcessing
                 {
                     try { act(dlg); }
                     catch (Exception ex) { error = ExceptionDispatchInfo.Capture(ex); }
-                    ((Button)Field(dlg, closeWith)).PerformClick();
+                    Click(dlg, closeWith);
                 });
                 DialogResult result = dlg.ShowDialog();
                 error?.Throw();
@@ -136,12 +149,14 @@ namespace Tests.ImageProcessing
             AssertPixel(Edit(Picture(Orange), d => Click(d, "btnGamma")), 0, 226, 100, 50);
         }
 
-        [Fact]
-        public void AcceptReturnsTheEditedBitmapAndCancelLeavesTheCallersOne()
+        [Theory]
+        [InlineData("btnAccept", "btnCancel")]
+        [InlineData("menuItemSaveChanges", "menuItemExit2")]
+        public void AcceptReturnsTheEditedBitmapAndCancelLeavesTheCallersOne(string accept, string cancel)
         {
             Bitmap picture = Picture(Orange);
-            Assert.NotSame(picture, Edit(picture, d => Click(d, "btnInvert")));
-            Edit(picture, d => Click(d, "btnInvert"), "btnCancel", DialogResult.Cancel);
+            Assert.NotSame(picture, Edit(picture, d => Click(d, "btnInvert"), accept));
+            Edit(picture, d => Click(d, "btnInvert"), cancel, DialogResult.Cancel);
             AssertPixel(picture, 0, 200, 100, 50);
         }
 
@@ -166,6 +181,92 @@ namespace Tests.ImageProcessing
                 Assert.Equal(edited.GetPixel(0, 1), saved.GetPixel(0, 1));
             }
             File.Delete(path);
+        }
+    
+        // The context menu's items.
+
+        [Theory]
+        [InlineData("menuItemRotate90_", 3, 2, 2, 0)]
+        [InlineData("menuItemRotate180_", 2, 3, 1, 2)]
+        [InlineData("menuItemRotate270_", 3, 2, 0, 1)]
+        [InlineData("menuItemFlipH2", 2, 3, 1, 0)]
+        [InlineData("menuItemFlipV2", 2, 3, 0, 2)]
+        public void RotateAndFlipMoveTheCorner(string item, int width, int height, int x, int y)
+        {
+            Bitmap picture = Blank(2, 3);
+            picture.SetPixel(0, 0, Color.Red);
+            Bitmap result = Edit(picture, d => Click(d, item));
+            Assert.Equal(new Size(width, height), result.Size);
+            Assert.Equal(Color.Red.ToArgb(), result.GetPixel(x, y).ToArgb());
+        }
+
+        [Fact]
+        public void ResizeTakesTheSizeFromItsDialog()
+        {
+            WhenOpen<InsertTextForm1>(f => { f.NewWidth = 5; f.NewHeight = 7; });
+            Assert.Equal(new Size(5, 7), Edit(Picture(Orange, Orange), d => Click(d, "menuItemResize2")).Size);
+        }
+
+        [Theory]
+        [InlineData(DialogResult.OK)]
+        [InlineData(DialogResult.Cancel)]
+        public void CropCutsTheImageWithoutItsOutlineOnlyWhenConfirmed(DialogResult answer)
+        {
+            WhenOpen<CropForm>(f => { f.CropXPosition = 1; f.CropYPosition = 1; f.CropWidth = 2; f.CropHeight = 1; });
+            WhenOpen(f => f.GetType().Name == "MessageBoxForm", f => f.DialogResult = answer);
+            Color[] columns = { Color.White, Color.Blue, Color.Green, Color.Black };
+            Bitmap result = Edit(Picture(columns), d => Click(d, "menuItemCrop2"));
+            int width = answer == DialogResult.OK ? 2 : 4, height = answer == DialogResult.OK ? 1 : 3, first = answer == DialogResult.OK ? 1 : 0;
+            Assert.Equal(new Size(width, height), result.Size);
+            for (int x = 0; x < width; x++)
+                for (int y = 0; y < height; y++)
+                    Assert.Equal(columns[first + x].ToArgb(), result.GetPixel(x, y).ToArgb());
+        }
+
+        [Fact]
+        public void InsertTextImageAndShapeDrawWhereTheirDialogsSay()
+        {
+            string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".png");
+            Picture(Color.Blue, Color.Blue, Color.Blue, Color.Blue).Save(path, ImageFormat.Png);
+            WhenOpen<InsertTextForm>(f => { f.DisplayText = "MMMM"; f.XPosition = 10; f.YPosition = 30; f.DisplayTextForeColor1 = f.DisplayTextForeColor2 = Color.Red; });
+            WhenOpen<InsertImageForm>(f => { f.DisplayImagePath = path; f.XPosition = 3; f.YPosition = 2; });
+            WhenOpen<InsertShapeForm>(f => { f.ShapeType = ImageHandler.ShapeTypes.Rectangle; f.XPosition = 2; f.YPosition = 10; f.ShapeWidth = 4; f.ShapeHeight = 5; f.ShapeColor = Color.Green; });
+            Bitmap result = Edit(Blank(80, 80), d =>
+            {
+                Click(d, "menuItemInsertText2");
+                Click(d, "menuItemInsertImage2");
+                Click(d, "menuItemInsertShape2");
+            });
+            File.Delete(path);
+            Func<int, int, int> at = (x, y) => result.GetPixel(x, y).ToArgb();
+            Assert.Contains(Enumerable.Range(0, 70 * 50), i => at(10 + i % 70, 30 + i / 70) == Color.Red.ToArgb());
+            Assert.Equal(Color.White.ToArgb(), at(40, 25));
+            Assert.Equal(Color.Blue.ToArgb(), at(3, 2));
+            Assert.Equal(Color.Blue.ToArgb(), at(6, 4));
+            Assert.Equal(Color.White.ToArgb(), at(7, 4));
+            Assert.Equal(Color.White.ToArgb(), at(3, 5));
+            Assert.Equal(Color.Green.ToArgb(), at(2, 10));
+            Assert.Equal(Color.Green.ToArgb(), at(5, 14));
+            Assert.Equal(Color.White.ToArgb(), at(6, 14));
+        }
+
+        [Fact]
+        public void ClearPaintsWhiteAndUndoBringsBackWhatTheLastEditChanged()
+        {
+            Bitmap cleared = null, turned = null;
+            Bitmap result = Edit(Picture(Orange, Orange), d =>
+            {
+                Click(d, "menuItemClearImage2");
+                cleared = d.imageHandler.CurrentBitmap;
+                Click(d, "menuItemUndo2");
+                Click(d, "menuItemRotate90_");
+                turned = d.imageHandler.CurrentBitmap;
+                Click(d, "menuItemUndo2");
+            });
+            AssertPixel(cleared, 0, 255, 255, 255);
+            Assert.Equal(new Size(3, 2), turned.Size);
+            Assert.Equal(new Size(2, 3), result.Size);
+            AssertPixel(result, 1, 200, 100, 50);
         }
     }
 }
