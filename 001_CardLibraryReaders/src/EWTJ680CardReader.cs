@@ -118,9 +118,9 @@ namespace CardLibrary.Readers
         }
 
         /// <summary>
-        /// Returns true only if a key load returned 1. On a first failure it closes port 3, reopens
-        /// it and asks for the card serial, then tries the load once more. Exceptions thrown during
-        /// that reset are swallowed so the second attempt still runs.
+        /// Returns true only if a key load returned 1. On a first failure it closes the port,
+        /// reopens the one Open found and asks for the card serial, then tries the load once more.
+        /// Exceptions thrown during that reset are swallowed so the second attempt still runs.
         /// </summary>
         private bool LoadKey(byte keyId, byte[] keyValue)
         {
@@ -131,7 +131,7 @@ namespace CardLibrary.Readers
                 try
                 {
                     Resultado = EWTJ_680LibraryClass.E680_Close_ComPort();
-                    Resultado = EWTJ_680LibraryClass.E680_Open_ComPort(3);
+                    Resultado = EWTJ_680LibraryClass.E680_Open_ComPort(portNumber);
                     Resultado = EWTJ_680LibraryClass.E680_Request_CardSN(SerialNumber);
                 }
                 catch (Exception)

@@ -60,8 +60,8 @@ namespace CardLibrary.Readers
             return true;
         }
         /// <summary>
-        /// Disconnects and releases the context only if FindCard obtained a card handle. A release
-        /// failure throws before StopMonitor runs.
+        /// Disconnects if FindCard obtained a card handle, then releases the context Open
+        /// established. A release failure throws before StopMonitor runs.
         /// </summary>
         public void Close()
         {
@@ -69,13 +69,13 @@ namespace CardLibrary.Readers
             {
                 //  Disconnect the CONTACTLESS card and unpower it
                 scard.DisconnectUnpower();
+            }
 
-                //  Release the context resource
-                uIntResult = Card.ReleaseContext(hContext);
-                if (uIntResult != Mif.SCARD_S_SUCCESS)
-                {
-                    throw new Exception("PC/SC ERROR: " + Mif.returnErrorStr(uIntResult));
-                }
+            //  Release the context resource
+            uIntResult = Card.ReleaseContext(hContext);
+            if (uIntResult != Mif.SCARD_S_SUCCESS)
+            {
+                throw new Exception("PC/SC ERROR: " + Mif.returnErrorStr(uIntResult));
             }
             // Errors from StopMonitor are ignored.
             try
@@ -96,11 +96,15 @@ namespace CardLibrary.Readers
         SCardChannel scard;
 
         /// <summary>
-        /// Opens a new shared channel on each call, replacing the previous one. Returns null when
-        /// no card connects.
+        /// Opens a new shared channel on each call, replacing the previous one, which it
+        /// disconnects first. Returns null when no card connects.
         /// </summary>
         private GenericPCSCardInfo FindCard(string reader)
         {
+            if (CardHandle != IntPtr.Zero)
+            {
+                scard.DisconnectUnpower();
+            }
             //  Get the status of the IFD                  
             scard = new SpringCardPCSC.SCardChannel(reader);
             scard.ProtocolAsString = "T=0|T=1";
@@ -115,9 +119,13 @@ namespace CardLibrary.Readers
                 //get the serial number of the Smartcard and/or the PICC
                 CAPDU txUID = new CAPDU(0xFF, 0xCA, 0x00, 0x00, 0x00);
                 RAPDU rxUID = scard.Transmit(txUID);
+                if (rxUID.SWString != "Success")
+                {
+                    throw new Exception("PC/SC ERROR: " + rxUID.SWString);
+                }
 
                 GenericPCSCardInfo cardInfo = new GenericPCSCardInfo();
-                cardInfo.ID = rxUID.Bytes;
+                cardInfo.ID = rxUID.data.GetBytes();
                 cardInfo.IDLen = (byte)rxUID.data.Size;
 
                 return cardInfo;
@@ -332,10 +340,10 @@ namespace CardLibrary.Readers
                                 result = UpdateBinary((byte)((sector * 4) + cont), (byte)temp.Length, temp);
                                 break;
                         }
-                    }
-                    if (result != "Success")
-                    {
-                        throw new Exception("CasMifareWriteBlock ERROR: " + result);
+                        if (result != "Success")
+                        {
+                            throw new Exception("CasMifareWriteBlock ERROR: " + result);
+                        }
                     }
                 }
                 else

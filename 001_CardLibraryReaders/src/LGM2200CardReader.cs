@@ -39,12 +39,17 @@ namespace CardLibrary.Readers
             if (CardHandle != 0)
             {
                 result = CV2200Library.LGM2200.CasDisconnect(CardHandle, 0);
+                CardHandle = 0;
                 if (result != CV2200Library.ERRORS.SCARD_S_SUCCESS)
                 {
                     throw new Exception("CasDisconnect ERROR: " + CV2200Library.ERRORS.returnErrorStr(result));
                 }
-
+            }
+            // The context is released whether or not a card was connected, and only once.
+            if (hContext != 0)
+            {
                 result = CV2200Library.LGM2200.CasReleaseContext(hContext);
+                hContext = 0;
                 if (result != CV2200Library.ERRORS.SCARD_S_SUCCESS)
                 {
                     throw new Exception("SCardReleaseContext ERROR: " + CV2200Library.ERRORS.returnErrorStr(result));
@@ -121,18 +126,21 @@ namespace CardLibrary.Readers
                 // The context is released before throwing, so Open has to be called again before
                 // the next ReadInfo.
                 CV2200Library.LGM2200.CasReleaseContext(hContext);
+                hContext = 0;
                 throw new Exception("CasConnectA ERROR: " + CV2200Library.ERRORS.returnErrorStr(result));
             }
 
             Cards.LGM2200CardInfo ci = new Cards.LGM2200CardInfo();
             // Mifare_SN holds at most 10 bytes. Mifare_Len reports how many of them the card
-            // filled, and IDLen carries that count.
+            // filled, and IDLen carries that count. The ID is a copy of those bytes, since the
+            // next ReadInfo fills Mifare_SN again.
             result = CV2200Library.LGM2200.CasCLGetSN(CardHandle, Mifare_SN, (uint)Mifare_SN.Length, ref Mifare_Len);
 
             if (result != CV2200Library.ERRORS.SCARD_S_SUCCESS)
                 throw new Exception("CasCLGetSN ERROR: " + CV2200Library.ERRORS.returnErrorStr(result));
 
-            ci.ID = Mifare_SN;
+            ci.ID = new byte[Mifare_Len];
+            Array.Copy(Mifare_SN, ci.ID, Mifare_Len);
             ci.IDLen = (byte)Mifare_Len;
 
             return ci;
@@ -295,9 +303,9 @@ namespace CardLibrary.Readers
                             result = CV2200Library.LGM2200.CasMifareWriteBlock(CardHandle, (byte)((sector * 4) + i), baRBufBlock);
                             break;
                     }
+                    if (result != ERRORS.SCARD_S_SUCCESS)
+                        throw new Exception("CasMifareWriteBlock ERROR: " + ERRORS.returnErrorStr(result));
                 }
-                if (result != ERRORS.SCARD_S_SUCCESS)
-                    throw new Exception("CasMifareWriteBlock ERROR: " + ERRORS.returnErrorStr(result));
             }
             else
             {

@@ -68,16 +68,16 @@ namespace CardLibrary.Readers
 
     public void Close()
     {
-      // Handle stays 0 until ReadInfo connects, so without a card no disconnect or context release
-      // happens.
+      // Handle stays 0 until ReadInfo connects, so without a card no disconnect happens; the
+      // context is released either way.
       if (CardHandle != (nint)0)
       {
         scard.DisconnectUnpower();
-        uIntResult = SCARD.ReleaseContext(hContext);
-        if (uIntResult != ERRORS.SCARD_S_SUCCESS)
-        {
-          throw new Exception("PC/SC ERROR: " + ERRORS.returnErrorStr(uIntResult));
-        }
+      }
+      uIntResult = SCARD.ReleaseContext(hContext);
+      if (uIntResult != ERRORS.SCARD_S_SUCCESS)
+      {
+        throw new Exception("PC/SC ERROR: " + ERRORS.returnErrorStr(uIntResult));
       }
     }
     public CardInfo ReadInfo(string reader)
@@ -89,6 +89,11 @@ namespace CardLibrary.Readers
     {
       SpringCardspecificPCSCInfo info = new SpringCardspecificPCSCInfo ();
 
+      // The previous channel is disconnected before a new one replaces it.
+      if (CardHandle != (nint)0)
+      {
+        scard.DisconnectUnpower();
+      }
       scard = new SpringCardPCSC.SCardChannel(reader);
       scard.ProtocolAsString = "T=0|T=1";
       scard.ShareModeAsString = "SHARED";
@@ -103,8 +108,12 @@ namespace CardLibrary.Readers
         CAPDU command = new CAPDU (0xff, 0xCA, 0x00, 0x00, 0x00);
 
         RAPDU capdu = scard.Transmit(command);
-        // Bytes is stored as the ID, while IDLen counts only the data part.
-        info.ID = capdu.Bytes;
+        if (capdu.SWString != "Success")
+        {
+          throw new Exception("PC/SC ERROR: " + capdu.SWString);
+        }
+        // The ID is the data part, without the status word.
+        info.ID = capdu.data.GetBytes();
         info.IDLen = (byte)capdu.data.Size;
         return info;
       }
@@ -295,12 +304,11 @@ namespace CardLibrary.Readers
               default:
                 break;
             }
-          }
-          // Only the last block's status is checked; a failure on block 0 or 1 goes unreported if
-          // block 2 succeeds.
-          if (result != "Success")
-          {
-            throw new Exception("MifareClassicWrite ERROR: " + result);
+            // A refused block stops the write, so the blocks after it are not tried.
+            if (result != "Success")
+            {
+              throw new Exception("MifareClassicWrite ERROR: " + result);
+            }
           }
         }
         else

@@ -9,7 +9,8 @@ namespace ReaderSdks
     /// <summary>
     /// One session with the card. A block is read or written only after its sector was
     /// authenticated with that sector's key A or key B (bytes 0-5 or 10-15 of the sector's last
-    /// block); access bits are not modelled. Block 0, the manufacturer block, is read-only.
+    /// block). Of the access bits, only the write rule of the data blocks is kept. Block 0, the
+    /// manufacturer block, is read-only.
     /// </summary>
     internal class SimulatedCard
     {
@@ -18,6 +19,7 @@ namespace ReaderSdks
             { 0x3B, 0x8F, 0x80, 0x01, 0x80, 0x4F, 0x0C, 0xA0, 0x00, 0x00, 0x03, 0x06, 0x03, 0x00, 0x01, 0x00, 0x00, 0x00, 0x00, 0x6A };
 
         private int authSector = -1;
+        private bool authKeyB;
 
         internal static string FilePath => Environment.GetEnvironmentVariable("MIFARE_CARD");
 
@@ -60,7 +62,20 @@ namespace ReaderSdks
             for (int i = 0; i < 6; i++)
                 if (image[keyOffset + i] != key[i]) return false;
             authSector = block / 4;
+            authKeyB = keyB;
             return true;
+        }
+
+        /// <summary>
+        /// The write rule of a data block's access bits C1 C2 C3 (bytes 7 and 8 of the trailer):
+        /// 000 lets either key write, 100, 110 and 011 key B only, the others no key.
+        /// </summary>
+        private bool WriteAllowed(byte[] image, int block)
+        {
+            int trailer = (block / 4 * 4 + 3) * 16, bit = block % 4;
+            if (bit == 3) return true;
+            int c = ((image[trailer + 7] >> (4 + bit)) & 1) << 2 | ((image[trailer + 8] >> bit) & 1) << 1 | ((image[trailer + 8] >> (4 + bit)) & 1);
+            return c == 0 || (authKeyB && (c == 4 || c == 6 || c == 3));
         }
 
         private bool Authenticated(int block) => block >= 0 && block / 4 == authSector;
@@ -78,7 +93,7 @@ namespace ReaderSdks
         internal bool Write(int block, byte[] data)
         {
             byte[] image = block != 0 && data != null && data.Length == 16 && Authenticated(block) ? Image() : null;
-            if (image == null) return false;
+            if (image == null || !WriteAllowed(image, block)) return false;
             Array.Copy(data, 0, image, block * 16, 16);
             File.WriteAllBytes(FilePath, image);
             return true;

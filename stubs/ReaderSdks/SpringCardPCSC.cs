@@ -45,6 +45,8 @@ namespace SpringCardPCSC
         internal CardBuffer(byte[] bytes) { this.bytes = bytes ?? new byte[0]; }
 
         public int Size => bytes.Length;
+
+        public byte[] GetBytes() => (byte[])bytes.Clone();
     }
 
     /// <summary>A command APDU, from its bytes or from hex text with the bytes spaced apart.</summary>

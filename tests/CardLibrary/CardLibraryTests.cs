@@ -46,10 +46,17 @@ namespace Tests.CardLibrary
             var reader = Reader(ri);
             Assert.True(reader.Open());
             CardInfo info = reader.ReadInfo();
+            Assert.Equal(new byte[] { 0x11, 0x22, 0x33, 0x44 }, info.ID);
             Assert.Equal("11223344", info.getFormattedUSN("HEX", false, 0));
             Assert.Equal(Blocks(1, 2), reader.ReadSector(info, 0, Key));
             Assert.Equal(Blocks(20, 3), reader.ReadSector(info, 5, Key));
             Assert.Equal(Blocks(60, 4), reader.ReadSectorComplete(info, 15, Key));
+
+            // Another card on the reader leaves the first card's info as it was.
+            new byte[] { 0x55, 0x66, 0x77, 0x88 }.CopyTo(image, 0);
+            File.WriteAllBytes(card, image);
+            Assert.Equal("55667788", reader.ReadInfo().getFormattedUSN("HEX", false, 0));
+            Assert.Equal("11223344", info.getFormattedUSN("HEX", false, 0));
             reader.Close();
         }
 
@@ -86,6 +93,20 @@ namespace Tests.CardLibrary
             CardInfo info = reader.ReadInfo();
             Assert.Contains(error, Assert.ThrowsAny<Exception>(() => reader.ReadSector(info, 4, wrongKey)).Message);
             Assert.ThrowsAny<Exception>(() => reader.WriteBlock(info, 4, 1, wrongKey, new byte[16]));
+            reader.Close();
+            Assert.Equal(image, File.ReadAllBytes(card));
+        }
+
+        /// <summary>Access bytes EF 07 81 make block 4, the first of sector 1, read-only.</summary>
+        [Theory, MemberData(nameof(Interfaces))]
+        public void SectorWriteStopsAtABlockTheCardRefuses(RI ri)
+        {
+            new byte[] { 0xEF, 0x07, 0x81 }.CopyTo(image, 7 * 16 + 6);
+            File.WriteAllBytes(card, image);
+            var reader = Reader(ri);
+            reader.Open();
+            CardInfo info = reader.ReadInfo();
+            Assert.ThrowsAny<Exception>(() => reader.WriteSector(info, 1, Key, new byte[48]));
             reader.Close();
             Assert.Equal(image, File.ReadAllBytes(card));
         }
