@@ -5,6 +5,7 @@ using System.Linq;
 using System.Reflection;
 using System.Text;
 using System.Windows.Forms;
+using CardLibrary.Cards;
 using CardLibrary.GenericReaders;
 using IxreTix;
 using IxreTix.cardData;
@@ -112,6 +113,21 @@ namespace Tests.IxreTix
             Click(ed, "button1_Click");
             Assert.Equal(Blocks(20, 3), Read(5, out estado));
             Assert.Equal(dataSector.EstadoSector.Leido, estado);
+        }
+
+        [Fact]
+        public void ShowsMifarePlusDetailsWithTheCardsAts()
+        {
+            Open();
+            Data.SetInfo(new SpringCardInfo
+            {
+                ID = new byte[] { 0x04, 0x1A, 0x2B, 0x3C }, IDLen = 4, CardType = "MIFARE Plus", UIField = "UID",
+                MIFAREType = SpringCardInfo.SpringCardMIFAREType.Mifare_Plus, IsTCL = true,
+                ATQString = "00 44", FullATQString = "00 44 08", ATSString = "75 77 81 02 80"
+            });
+            var texto = F<RichTextBox>(F<object>(Data, "cardInfo"), "display").Text;
+            Assert.Contains("UID: 041A2B3C", texto);
+            Assert.EndsWith("ATS: 75 77 81 02 80", texto);
         }
 
         [Fact]

@@ -116,8 +116,9 @@ namespace IxreTix.cardData
                 this.dataLabel.Text = String.Empty;
                 if (this.estado != EstadoSector.Erroneo)
                 {
-                    this.estado = EstadoSector.Vacio;
+                    this.Estado = EstadoSector.Vacio;
                 }
+                this.tipi.SetToolTip(this.dataLabel, this.dataLabel.Text);
                 return;
             } else {
                 // Data made only of zero bytes counts as empty: the label is cleared and the state
@@ -187,6 +188,7 @@ namespace IxreTix.cardData
                     MessageBox.Show(ex.Message);
                 }
             }
+            pass.Dispose();
         }
         #endregion
 

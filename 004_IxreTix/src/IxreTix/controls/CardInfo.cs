@@ -208,7 +208,7 @@ namespace IxreTix.controls
                     display.SelectionFont = font2;
                     display.AppendText("ATS: ");
                     display.SelectionFont = font;
-                    display.AppendText(info.FullATQString);
+                    display.AppendText(info.ATSString);
                 }
             }
         }
