@@ -10,6 +10,7 @@ namespace Error
     public class ClsTypeError
     {
         private static ClsTypeError _objErrores;
+        private static readonly object _objBloqueo = new object();
         private readonly Hashtable _arrErrores = new Hashtable();
 
         private ClsTypeError()
@@ -20,17 +21,17 @@ namespace Error
                 {
                     objConn.Open();
 
-                    var sqlComm = objConn.CreateCommand();
+                    using var sqlComm = objConn.CreateCommand();
                     sqlComm.CommandText = "SELECT ErrorCodigo, ErrorDesc FROM T_Error";
-                    var sqlReader = sqlComm.ExecuteReader();
-                    while (sqlReader.Read())
-                    {
-                        var id = sqlReader.GetInt64(0);
-                        var desc = sqlReader.GetString(1);
-                        // Keys are boxed long values, so lookups must use a long, not an int. A
-                        // duplicate code throws and stops loading, leaving the rows read so far.
-                        _arrErrores.Add(id, desc);
-                    }
+                    using (var sqlReader = sqlComm.ExecuteReader())
+                        while (sqlReader.Read())
+                        {
+                            var id = sqlReader.GetInt64(0);
+                            var desc = sqlReader.GetString(1);
+                            // Keys are boxed long values, so lookups must use a long, not an int. A
+                            // duplicate code throws and stops loading, leaving the rows read so far.
+                            _arrErrores.Add(id, desc);
+                        }
                     sqlComm.Dispose();
                     objConn.Close();
                 }
@@ -46,8 +47,11 @@ namespace Error
 
         public static ClsTypeError Instancia()
         {
-            // Not synchronized; two threads can each build an instance on first use.
-            return _objErrores ?? (_objErrores = new ClsTypeError());
+            // Synchronized, so two threads on first use share the one instance built.
+            lock (_objBloqueo)
+            {
+                return _objErrores ?? (_objErrores = new ClsTypeError());
+            }
         }
 
         public static string ErrorDesc(long intErrorId)

@@ -47,7 +47,7 @@ namespace Error
                 {
                     objConn.Open();
 
-                    var sqlComm = objConn.CreateCommand();
+                    using var sqlComm = objConn.CreateCommand();
                     sqlComm.CommandText = "INSERT INTO T_LogErrores " +
                                    "(LogFuente,CodigoError,LogDesc,LogDesc2,LogFecha) VALUES " +
                                    "(@fuente,@codigo,@desc,@desc2,@fecha)";
