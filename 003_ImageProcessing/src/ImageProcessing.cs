@@ -308,6 +308,8 @@ namespace ImageProcessing
 				this.Invalidate();
 				Cursor=Cursors.Default;
 			}
+			frmBrightness.Dispose();
+			frmBrightness.bitmapImage.Dispose();
 		}
 
 		private void btnGamma_Click(object sender, System.EventArgs e)
@@ -329,6 +331,8 @@ namespace ImageProcessing
 				this.Invalidate();
 				Cursor=Cursors.Default;
 			}
+			frmGamma.Dispose();
+			frmGamma.bitmapImage.Dispose();
 		}
 
 		private void btnGrayscale_Click(object sender, System.EventArgs e)
