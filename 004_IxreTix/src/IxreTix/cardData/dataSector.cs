@@ -118,8 +118,6 @@ namespace IxreTix.cardData
                 {
                     this.Estado = EstadoSector.Vacio;
                 }
-                this.tipi.SetToolTip(this.dataLabel, this.dataLabel.Text);
-                return;
             } else {
                 // Data made only of zero bytes counts as empty: the label is cleared and the state
                 // goes to Vacio.
