@@ -236,20 +236,20 @@ namespace CardLibrary.Readers
                 Array.Copy(data, 16, temp2, 0, 16);
 
                 byte KeyType = 0;
-                if (EWTJ_680LibraryClass.E680_block_write((byte)(1), KeyType, sector, temp1) != 1)
+                if (EWTJ_680LibraryClass.E680_block_write(1, KeyType, sector, temp1) != 1)
                 {
                     KeyType = 3;
-                    if (EWTJ_680LibraryClass.E680_block_write((byte)(1), KeyType, sector, temp1) != 1)
+                    if (EWTJ_680LibraryClass.E680_block_write(1, KeyType, sector, temp1) != 1)
                     {
                         throw new Exception(string.Format("EWTJ680 API: Cannot write sector {0}. Please verify security settings", Convert.ToInt32(sector)));
                     }
                 }
                 // KeyType keeps whichever code worked for block 1, so block 2 tries that code
                 // first.
-                if (EWTJ_680LibraryClass.E680_block_write((byte)(2), KeyType, sector, temp2) != 1)
+                if (EWTJ_680LibraryClass.E680_block_write(2, KeyType, sector, temp2) != 1)
                 {
                     KeyType = 3;
-                    if (EWTJ_680LibraryClass.E680_block_write((byte)(2), KeyType, sector, temp2) != 1)
+                    if (EWTJ_680LibraryClass.E680_block_write(2, KeyType, sector, temp2) != 1)
                     {
                         throw new Exception(string.Format("EWTJ680 API: Cannot write sector {0}. Please verify security settings", Convert.ToInt32(sector)));
                     }
@@ -321,9 +321,8 @@ namespace CardLibrary.Readers
         /// </summary>
         private void ChipConect(int port)
         {
-            byte Mode = (byte)0;
-            EWTJ_680LibraryClass.E680_Set_Readcard_Mode(Mode);
-            EWTJ_680LibraryClass.E680_Set_Working_Mode((byte)0, (byte)0);
+            EWTJ_680LibraryClass.E680_Set_Readcard_Mode(0);
+            EWTJ_680LibraryClass.E680_Set_Working_Mode(0, 0);
             connectionOpen = true;
             portNumber = port;
         }

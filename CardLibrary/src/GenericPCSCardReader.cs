@@ -1,8 +1,6 @@
 using System;
 using SpringCardPCSC;
 using CardLibrary.Cards;
-using Mif = SpringCardPCSC.ERRORS;
-using Card = SpringCardPCSC.SCARD;
 using CardLibrary.Localization;
 
 namespace CardLibrary.Readers
@@ -47,15 +45,15 @@ namespace CardLibrary.Readers
         public bool Open()
         {
             // Create a context
-            uIntResult = Card.EstablishContext(
+            uIntResult = SCARD.EstablishContext(
                                                     SCARD_SCOPE_USER,
                                                     lngNull,
                                                     lngNull,
                                                     ref hContext);
 
-            if (uIntResult != Mif.SCARD_S_SUCCESS)
+            if (uIntResult != ERRORS.SCARD_S_SUCCESS)
             {
-                throw new Exception("PC/SC ERROR: " + Mif.returnErrorStr(uIntResult));
+                throw new Exception("PC/SC ERROR: " + ERRORS.returnErrorStr(uIntResult));
             }
             return true;
         }
@@ -72,10 +70,10 @@ namespace CardLibrary.Readers
             }
 
             //  Release the context resource
-            uIntResult = Card.ReleaseContext(hContext);
-            if (uIntResult != Mif.SCARD_S_SUCCESS)
+            uIntResult = SCARD.ReleaseContext(hContext);
+            if (uIntResult != ERRORS.SCARD_S_SUCCESS)
             {
-                throw new Exception("PC/SC ERROR: " + Mif.returnErrorStr(uIntResult));
+                throw new Exception("PC/SC ERROR: " + ERRORS.returnErrorStr(uIntResult));
             }
             // Errors from StopMonitor are ignored.
             try
@@ -379,10 +377,10 @@ namespace CardLibrary.Readers
         }
 
         //	Reads 16 bytes of data from the Contactless Card.
-        public string ReadBinary(byte sector, ref byte[] baRBufBlock)
+        public string ReadBinary(byte block, ref byte[] baRBufBlock)
         {
             //  Using Generic ICC ISO7816-4 Cmd FF B0 <StartAddr MSB> <StartAddr LSB>
-            string strSectorBlockOffset = ((int)sector).ToString("X2");
+            string strSectorBlockOffset = block.ToString("X2");
 
             CAPDU txBinary = new CAPDU("FF B0 " + strSectorBlockOffset + " " + strSectorBlockOffset + " 00");
             RAPDU rxBinary = scard.Transmit(txBinary);
@@ -415,7 +413,7 @@ namespace CardLibrary.Readers
             string strKeys = "";
             for (int cont = 0; cont < key.Length; cont++)
             {
-                strKeys = strKeys + ((int)key[cont]).ToString("X2") + " ";
+                strKeys = strKeys + key[cont].ToString("X2") + " ";
             }
             //Using Peripheral Cmd FF 82 <key structure> <key number> <Key length> <Key(6 Bytes)>
             CAPDU txMifareLoadKeys = new CAPDU("FF 82 00 03 06 " + strKeys);
@@ -441,11 +439,11 @@ namespace CardLibrary.Readers
         }
 
         //Authenticates the block with the key loaded by the LoadKeys method (MIFARE, ISO14443-3).
-        public string GeneralAuthenticate(byte sector)
+        public string GeneralAuthenticate(byte block)
         {
             if (scard.Connected)
             {
-                string strSectorBlockOffset = ((int)sector).ToString("X2");
+                string strSectorBlockOffset = block.ToString("X2");
 
                 //Using Peripheral Cmd FF 86 00 00 05 <version> <MSB block> <LSB block> <Key type> <Key number>
                 CAPDU txMifareAuth = new CAPDU("FF 86 00 00 05 01 00 " + strSectorBlockOffset + " 60 03");
@@ -480,14 +478,14 @@ namespace CardLibrary.Readers
         /// ReadBinary, with Lc taken from dataLength. On failure it returns the status text instead
         /// of throwing.
         /// </summary>
-        public string UpdateBinary(byte sector, byte dataLength, byte[] data)
+        public string UpdateBinary(byte block, byte dataLength, byte[] data)
         {
-            string strSectorBlockOffset = ((int)sector).ToString("X2");
-            string strSectorDataLength = ((int)dataLength).ToString("X2");
+            string strSectorBlockOffset = block.ToString("X2");
+            string strSectorDataLength = dataLength.ToString("X2");
             string strData = "";
             for (int i = 0; i < data.Length; i++)
             {
-                strData = strData + ((int)data[i]).ToString("X2") + " ";
+                strData = strData + data[i].ToString("X2") + " ";
             }
 
             // Using Generic ICC ISO7816-4 Cmd FF D6 <EEPRom MSB> <EEPROM LSB> Len <Data>
@@ -526,26 +524,26 @@ namespace CardLibrary.Readers
         }
 
         /// <summary>
-        /// Card.DefaultReader and DefaultCardChannel are static members of the SCARD class, so
+        /// SCARD.DefaultReader and DefaultCardChannel are static members of the SCARD class, so
         /// starting a monitor replaces any reader set by another instance.
         /// </summary>
         public void StartMonitor(string readerName)
         {
-            Card.DefaultReader = new SCardReader(readerName);
-            Card.DefaultCardChannel = new SCardChannel(Card.DefaultReader);
+            SCARD.DefaultReader = new SCardReader(readerName);
+            SCARD.DefaultCardChannel = new SCardChannel(SCARD.DefaultReader);
 
             SCardReader.StatusChangeCallback c = new SCardReader.StatusChangeCallback(onStatusChangedInternal);
 
-            Card.DefaultReader.StartMonitor(c);
+            SCARD.DefaultReader.StartMonitor(c);
         }
 
         /// <summary>
-        /// Stops whichever reader is currently stored in Card.DefaultReader, which may have been
+        /// Stops whichever reader is currently stored in SCARD.DefaultReader, which may have been
         /// started by another instance.
         /// </summary>
         public void StopMonitor()
         {
-            Card.DefaultReader.StopMonitor();
+            SCARD.DefaultReader.StopMonitor();
         }
 
         #region Defines

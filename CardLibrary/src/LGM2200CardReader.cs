@@ -38,7 +38,7 @@ namespace CardLibrary.Readers
             // the context held.
             if (CardHandle != 0)
             {
-                result = CV2200Library.LGM2200.CasDisconnect(CardHandle, 0);
+                result = CV2200Library.LGM2200.CasDisconnect(CardHandle, SCARD_LEAVE_CARD);
                 CardHandle = 0;
                 if (result != CV2200Library.ERRORS.SCARD_S_SUCCESS)
                 {
@@ -318,12 +318,12 @@ namespace CardLibrary.Readers
                 byte[] buffer2 = new byte[16];
                 Array.Copy(data, 0, buffer, 0, 16);
                 Array.Copy(data, 16, buffer2, 0, 16);
-                result = CV2200Library.LGM2200.CasMifareWriteBlock(CardHandle, (byte)1, buffer);
+                result = CV2200Library.LGM2200.CasMifareWriteBlock(CardHandle, 1, buffer);
                 if (result == ERRORS.SCARD_S_SUCCESS)
                 {
                     // Block 2 is written only after block 1 succeeded, so a failure on block 1
                     // leaves block 2 unchanged.
-                    result = CV2200Library.LGM2200.CasMifareWriteBlock(CardHandle, (byte)2, buffer2);
+                    result = CV2200Library.LGM2200.CasMifareWriteBlock(CardHandle, 2, buffer2);
                     if (result != ERRORS.SCARD_S_SUCCESS)
                         throw new Exception("CasMifareWriteBlock ERROR: " + ERRORS.returnErrorStr(result));
                 }

@@ -157,10 +157,6 @@ namespace CardLibrary.Readers
         // Block 0 is never written; blocks 1 and 2 take the first 32 bytes of data.
         if (data.Length < 32)
           throw new Exception(CardLibrary.Localization.Strings.Longitud32);
-        byte[] block1 = new byte[16];
-        byte[] block2 = new byte[16];
-        Array.Copy(data, 0, block1, 0, 16);
-        Array.Copy(data, 16, block2, 0, 16);
         rc = LGM6600.MF_HLWrite(0, 0, 1, 0x01, rbuff, data);
         if (rc == 0)
           rc = LGM6600.MF_HLWrite(0, 0, 1, 0x02, rbuff, data);

@@ -12,9 +12,9 @@ namespace CardLibrary.Readers
   /// </summary>
   public class SpringCardEspecificPCSCReader
   {
-    nint lngNull = (nint)0;
-    nint hContext = (nint)0;
-    nint CardHandle = (nint)0;
+    nint lngNull = 0;
+    nint hContext = 0;
+    nint CardHandle = 0;
     byte[] Mifare_SN = new byte[10];
     byte[] baRBufBlock = new byte[16];
 
@@ -70,7 +70,7 @@ namespace CardLibrary.Readers
     {
       // Handle stays 0 until ReadInfo connects, so without a card no disconnect happens; the
       // context is released either way.
-      if (CardHandle != (nint)0)
+      if (CardHandle != 0)
       {
         scard.DisconnectUnpower();
       }
@@ -90,7 +90,7 @@ namespace CardLibrary.Readers
       SpringCardspecificPCSCInfo info = new SpringCardspecificPCSCInfo ();
 
       // The previous channel is disconnected before a new one replaces it.
-      if (CardHandle != (nint)0)
+      if (CardHandle != 0)
       {
         scard.DisconnectUnpower();
       }
@@ -107,14 +107,14 @@ namespace CardLibrary.Readers
         // Class FF, instruction CA with P1 00 returns the card identifier from the reader.
         CAPDU command = new CAPDU (0xff, 0xCA, 0x00, 0x00, 0x00);
 
-        RAPDU capdu = scard.Transmit(command);
-        if (capdu.SWString != "Success")
+        RAPDU response = scard.Transmit(command);
+        if (response.SWString != "Success")
         {
-          throw new Exception("PC/SC ERROR: " + capdu.SWString);
+          throw new Exception("PC/SC ERROR: " + response.SWString);
         }
         // The ID is the data part, without the status word.
-        info.ID = capdu.data.GetBytes();
-        info.IDLen = (byte)capdu.data.Size;
+        info.ID = response.data.GetBytes();
+        info.IDLen = (byte)response.data.Size;
         return info;
       }
       else
@@ -215,8 +215,8 @@ namespace CardLibrary.Readers
         // Includes block 3, the sector trailer, so the result is 64 bytes.
         for (int numBlock = 0; numBlock < 4; numBlock++)
         {
-          byte sct = (byte)((sector * 4) + numBlock);
-          result = MifareClassicRead(sct, key, ref this.baRBufBlock);
+          byte block = (byte)((sector * 4) + numBlock);
+          result = MifareClassicRead(block, key, ref this.baRBufBlock);
           if (result != "Success")
           {
             throw new Exception("MifareClassicRead ERROR: " + result);
@@ -261,11 +261,11 @@ namespace CardLibrary.Readers
       if (data.Length != 16)
         throw new Exception(CardLibrary.Localization.Strings.Longitud16);
 
-      byte sct = (byte)((sector * 4) + block);
+      byte blockPos = (byte)((sector * 4) + block);
       if (scard.Connected)
       {
         // When not connected nothing is written and no error is raised.
-        result = MifareClassicWrite(sct, key, (byte)data.Length, data);
+        result = MifareClassicWrite(blockPos, key, (byte)data.Length, data);
         if (result != "Success")
         {
           throw new Exception("MifareClassicWrite ERROR: " + result);
@@ -338,9 +338,9 @@ namespace CardLibrary.Readers
       }
     }
 
-    public string MifareClassicRead(byte sector, byte[] key, ref byte[] baRBufBlock)
+    public string MifareClassicRead(byte block, byte[] key, ref byte[] baRBufBlock)
     {
-      string getSector = sector.ToString("X2");
+      string getBlock = block.ToString("X2");
       string getKey = "";
       
 
@@ -348,9 +348,9 @@ namespace CardLibrary.Readers
       {
         getKey = getKey + key[i].ToString("X2") + " ";
       }
-      // The sector byte is the absolute block number, followed by length 06 and the six key bytes
-      // as spaced hex text.
-      CAPDU request = new CAPDU("FF F3 00 " + getSector + " 06 " + getKey);
+      // The absolute block number is followed by length 06 and the six key bytes as spaced hex
+      // text.
+      CAPDU request = new CAPDU("FF F3 00 " + getBlock + " 06 " + getKey);
       RAPDU response = scard.Transmit(request);
       if (response.SWString == "Success")
       {
@@ -363,9 +363,9 @@ namespace CardLibrary.Readers
       }
     }
 
-    public string MifareClassicWrite(byte sector, byte[] key, byte dataLength, byte[] data)
+    public string MifareClassicWrite(byte block, byte[] key, byte dataLength, byte[] data)
     {
-      string getSector = sector.ToString("X2");
+      string getBlock = block.ToString("X2");
       string getDataLength = dataLength.ToString("X2");
       string getData = "";
       string getKey = "";
@@ -381,7 +381,7 @@ namespace CardLibrary.Readers
       // Lc covers the data followed by the key: 16 data bytes plus a 6-byte key gives 0x16.
       byte mlen = Convert.ToByte(6 + data.Length);
       string getmlen = mlen.ToString("X2");
-      CAPDU request = new CAPDU("FF F4 00 " + getSector + " " + getmlen + " " + getData + getKey);
+      CAPDU request = new CAPDU("FF F4 00 " + getBlock + " " + getmlen + " " + getData + getKey);
       RAPDU response = scard.Transmit(request);
       if (response.SWString == "Success")
       {
@@ -405,11 +405,11 @@ namespace CardLibrary.Readers
       return retval;
     }
 
-    public string ReadBinary(byte sector, ref byte[] baRBufBlock)
+    public string ReadBinary(byte block, ref byte[] baRBufBlock)
     {
-      string getSector = sector.ToString("X2");
+      string getBlock = block.ToString("X2");
       // First try puts the block number in both P1 and P2; on failure it retries with P1 = 00.
-      CAPDU request = new CAPDU("FF B0 " + getSector + " " + getSector + " 00");
+      CAPDU request = new CAPDU("FF B0 " + getBlock + " " + getBlock + " 00");
       RAPDU response = scard.Transmit(request);
       if (response.SWString == "Success")
       {
@@ -420,7 +420,7 @@ namespace CardLibrary.Readers
       {
         // Unlike the other helpers, a second failure here throws instead of returning the status
         // word.
-        request = new CAPDU("FF B0 " + "00" + " " + getSector + " 00");
+        request = new CAPDU("FF B0 " + "00" + " " + getBlock + " 00");
         response = scard.Transmit(request);
         if (response.SWString == "Success")
         {
@@ -464,11 +464,11 @@ namespace CardLibrary.Readers
       }
     }
 
-    public string GeneralAuthenticate(byte sector)
+    public string GeneralAuthenticate(byte block)
     {
       if (scard.Connected)
       {
-        string bloque = sector.ToString("X2");
+        string bloque = block.ToString("X2");
 
         // Authenticates with key type 60 (key A) from key slot 03, falling back to slot 00; both
         // failing throws.
@@ -503,13 +503,13 @@ namespace CardLibrary.Readers
     /// <summary>
     /// UpdateBinary
     /// </summary>
-    /// <param name="sector"></param>
+    /// <param name="block"></param>
     /// <param name="dataLength"></param>
     /// <param name="data"></param>
     /// <returns>"Success" or the card status word</returns>
-    public string UpdateBinary(byte sector, byte dataLength, byte[] data)
+    public string UpdateBinary(byte block, byte dataLength, byte[] data)
     {
-      string getSector = sector.ToString("X2");
+      string getBlock = block.ToString("X2");
       string getDataLength = dataLength.ToString("X2");
       string getData = "";
 
@@ -519,7 +519,7 @@ namespace CardLibrary.Readers
       }
       // Same P1 scheme as ReadBinary; dataLength is sent as Lc unchanged, so it should equal
       // data.Length.
-      CAPDU request = new CAPDU("FF D6 " + getSector + " " + getSector + " " + getDataLength + " " + getData);
+      CAPDU request = new CAPDU("FF D6 " + getBlock + " " + getBlock + " " + getDataLength + " " + getData);
       RAPDU response = scard.Transmit(request);
       if (response.SWString == "Success")
       {
@@ -527,7 +527,7 @@ namespace CardLibrary.Readers
       }
       else
       {
-        request = new CAPDU("FF D6 " + "00" + " " + getSector + " " + getDataLength + " " + getData);
+        request = new CAPDU("FF D6 " + "00" + " " + getBlock + " " + getDataLength + " " + getData);
         response = scard.Transmit(request);
         if (response.SWString == "Success")
         {
