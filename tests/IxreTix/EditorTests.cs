@@ -154,7 +154,7 @@ namespace Tests.IxreTix
             Click(ed, "button1_Click");
             Show(2, 1);
             F<Control>(F<blockData>(ed, "bloqueIndividualEscribir"), "textdata").Text = "Nuevo";
-            Click(ed, "button2_Click");
+            Click(ed, "btnEscribirBloque_Click");
 
             Assert.Equal(new[] { global::IxreTix.localization.strings.DatosEscritos }, messages);
             var esperado = new byte[16];

@@ -18,15 +18,15 @@ namespace IxreTix
             {
                 e.SuppressKeyPress = false;
             }
-            else if (!e.Control && !e.Alt && ((int)e.KeyCode >= (int)Keys.D0) && ((int)e.KeyCode <= (int)Keys.D9))
+            else if (!e.Control && !e.Alt && (e.KeyCode >= Keys.D0) && (e.KeyCode <= Keys.D9))
             {
                 e.SuppressKeyPress = false;
             }
-            else if (!e.Control && !e.Alt && ((int)e.KeyCode >= (int)Keys.NumPad0) && ((int)e.KeyCode <= (int)Keys.NumPad9))
+            else if (!e.Control && !e.Alt && (e.KeyCode >= Keys.NumPad0) && (e.KeyCode <= Keys.NumPad9))
             {
                 e.SuppressKeyPress = false;
             }
-            else if (!e.Control && !e.Alt && ((int)e.KeyCode >= (int)Keys.A) && ((int)e.KeyCode <= (int)Keys.F))
+            else if (!e.Control && !e.Alt && (e.KeyCode >= Keys.A) && (e.KeyCode <= Keys.F))
             {
                 e.SuppressKeyPress = false;
             }
@@ -84,7 +84,7 @@ namespace IxreTix
                     {
                         // Non-hex characters are replaced by '0' rather than dropped, so the
                         // length of the assigned text is kept, e.g. "1G 2" becomes "10 2".
-                        if ((val[i] >= 'A' && val[i] <= 'F') || val[i] == ' ' || val[i] >= '0' && val[i] <= '9' || val[i] == ' ')
+                        if ((val[i] >= 'A' && val[i] <= 'F') || val[i] == ' ' || val[i] >= '0' && val[i] <= '9')
                         {
                             newText += val[i];
                         }

@@ -6,7 +6,6 @@ using IxreTix.cardData;
 using IxreTix.code;
 using CardLibrary;
 using CardLibrary.GenericReaders;
-using dataSector = IxreTix.cardData.dataSector;
 
 namespace IxreTix {
   /// <summary>
@@ -15,9 +14,9 @@ namespace IxreTix {
   /// </summary>
   public class Mifare1KEditor : Form {
 
-    private Mifare1KReader spcr;
+    private Mifare1KReader reader;
 
-    private CardInfo sci;
+    private CardInfo cardInfo;
 
     private Mifare1KReader.ReaderInterface readerInterface;
     /// <summary>
@@ -68,14 +67,14 @@ namespace IxreTix {
 
     public Mifare1KEditor(string language, Mifare1KReader.ReaderInterface readerInterface) {
       this.readerInterface = readerInterface;
-      spcr = new Mifare1KReader(readerInterface);
+      reader = new Mifare1KReader(readerInterface);
       InitializeComponent();
     }
 
     public Mifare1KEditor(string language, Mifare1KReader.ReaderInterface readerInterface, string readerName) {
       this.readerInterface = readerInterface;
-      this.spcr = new Mifare1KReader(readerInterface);
-      spcr.ReaderName = readerName;
+      this.reader = new Mifare1KReader(readerInterface);
+      reader.ReaderName = readerName;
       InitializeComponent();
     }
 
@@ -100,17 +99,17 @@ namespace IxreTix {
         return;
       }
 
-      if (spcr == null) return;
-      if (spcr.Open()) {
+      if (reader == null) return;
+      if (reader.Open()) {
         try {
-          sci = spcr.ReadInfo();
-          if (sci != null) {
-            mifare1KData.SetInfo(sci);
+          cardInfo = reader.ReadInfo();
+          if (cardInfo != null) {
+            mifare1KData.SetInfo(cardInfo);
             // Lets the info set above repaint before the sector loop runs.
             Application.DoEvents();
-            if (sci != null) {
+            if (cardInfo != null) {
               for (byte s = 0; s < 16; s++) {
-                leerSector(sci, s, password);
+                leerSector(cardInfo, s, password);
               }
             }
             else {
@@ -132,7 +131,7 @@ namespace IxreTix {
           }
         }
       }
-      spcr.Close();
+      reader.Close();
       this.Cursor = Cursors.Default;
     }
 
@@ -144,7 +143,7 @@ namespace IxreTix {
       try {
         byte[] r;
 
-        r = spcr.ReadSector(sci, (byte)sector, key);
+        r = reader.ReadSector(cardInfo, sector, key);
         if (r != null) {
           mifare1KData.SetData(dataSector.EstadoSector.Leido, sector, r);
         }
@@ -157,7 +156,7 @@ namespace IxreTix {
         if (currentKey != null) {
           byte[] r;
           try {
-            r = spcr.ReadSector(sci, (byte)sector, currentKey);
+            r = reader.ReadSector(cardInfo, sector, currentKey);
             if (r != null) {
               mifare1KData.SetData(dataSector.EstadoSector.Leido, sector, r);
             }
@@ -179,7 +178,7 @@ namespace IxreTix {
       leerTarjeta();
     }
 
-    private void button2_Click(object sender, EventArgs e) {
+    private void btnEscribirBloque_Click(object sender, EventArgs e) {
       byte[] password;
 
       try {
@@ -191,22 +190,22 @@ namespace IxreTix {
       }
 
       this.Cursor = Cursors.WaitCursor;
-      if (spcr.Open()) {
+      if (reader.Open()) {
         try {
-          sci = spcr.ReadInfo();
+          cardInfo = reader.ReadInfo();
 
           Application.DoEvents();
-          if (sci != null) {
+          if (cardInfo != null) {
             byte[] datos = bloqueIndividualEscribir.Datos;
             byte[] sectorKey = mifare1KData.GetSectorPassword((int)selectorSector.Value);
 
             // Writes prefer the sector's stored key over the entered one, which is the reverse of
             // the order used when reading.
             if (sectorKey != null) {
-              spcr.WriteBlock(sci, (byte)selectorSector.Value, (byte)selectorBloque.Value, sectorKey, datos);
+              reader.WriteBlock(cardInfo, (byte)selectorSector.Value, (byte)selectorBloque.Value, sectorKey, datos);
             }
             else {
-              spcr.WriteBlock(sci, (byte)selectorSector.Value, (byte)selectorBloque.Value, password, datos);
+              reader.WriteBlock(cardInfo, (byte)selectorSector.Value, (byte)selectorBloque.Value, password, datos);
             }
 
             // Block n is shown in sectorBloque(n+1) for every sector, so block 1 of sector 0 goes
@@ -252,7 +251,7 @@ namespace IxreTix {
         }
       }
       this.Cursor = Cursors.Default;
-      spcr.Close();
+      reader.Close();
     }
 
     void mifare1KData_RequestShowData(object sender, code.RequestedShowDataEvent e) {
@@ -411,12 +410,12 @@ namespace IxreTix {
       }
 
       this.Cursor = Cursors.WaitCursor;
-      if (spcr.Open()) {
+      if (reader.Open()) {
         try {
-          sci = spcr.ReadInfo();
+          cardInfo = reader.ReadInfo();
 
           Application.DoEvents();
-          if (sci != null) {
+          if (cardInfo != null) {
             byte[] datos;
             if (selectorSector.Value == 0) {
               datos = new byte[16 * 2];
@@ -432,10 +431,10 @@ namespace IxreTix {
             byte[] sectorKey = mifare1KData.GetSectorPassword((int)selectorSector.Value);
 
             if (sectorKey != null) {
-              spcr.WriteSector(sci, (byte)selectorSector.Value, sectorKey, datos);
+              reader.WriteSector(cardInfo, (byte)selectorSector.Value, sectorKey, datos);
             }
             else {
-              spcr.WriteSector(sci, (byte)selectorSector.Value, password, datos);
+              reader.WriteSector(cardInfo, (byte)selectorSector.Value, password, datos);
             }
 
             mifare1KData.SetData(dataSector.EstadoSector.Leido, (int)selectorSector.Value, datos);
@@ -455,7 +454,7 @@ namespace IxreTix {
           }
         }
       }
-      spcr.Close();
+      reader.Close();
       this.Cursor = Cursors.Default;
     }
 
@@ -463,13 +462,13 @@ namespace IxreTix {
       byte[] password;
       // New block 3 image: key A at bytes 0–5, the access bytes read from the card at 6–9, key B
       // at 10–15.
-      byte[] AAFF = new byte[16];
+      byte[] trailer = new byte[16];
 
       try {
         password = mifare1KData.ReadPassword;
         // Either key box throws on bad input, and that aborts before the reader is opened.
-        Array.Copy(getKeyA, 0, AAFF, 0, 6);
-        Array.Copy(getKeyB, 0, AAFF, 10, 6);
+        Array.Copy(getKeyA, 0, trailer, 0, 6);
+        Array.Copy(getKeyB, 0, trailer, 10, 6);
       }
       catch (Exception ex) {
         MessageBox.Show(ex.Message);
@@ -477,21 +476,21 @@ namespace IxreTix {
       }
 
       this.Cursor = Cursors.WaitCursor;
-      if (spcr == null) return;
-      if (spcr.Open()) {
+      if (reader == null) return;
+      if (reader.Open()) {
         try {
-          sci = spcr.ReadInfo();
-          if (sci != null) {
+          cardInfo = reader.ReadInfo();
+          if (cardInfo != null) {
             byte[] currentKey = mifare1KData.GetSectorPassword(Convert.ToInt32(selectorSector.Value));
             if (currentKey != null) {
               // Offset 54 is 3 × 16 + 6, which is byte 6 of block 3 when the full read holds
               // blocks 0 to 3 in order. Those four bytes are copied unchanged.
-              Array.Copy(spcr.ReadSectorComplete(sci, (byte)selectorSector.Value, currentKey), 54, AAFF, 6, 4);
-              spcr.WriteBlock(sci, (byte)selectorSector.Value, 3, currentKey, AAFF);
+              Array.Copy(reader.ReadSectorComplete(cardInfo, (byte)selectorSector.Value, currentKey), 54, trailer, 6, 4);
+              reader.WriteBlock(cardInfo, (byte)selectorSector.Value, 3, currentKey, trailer);
             }
             else {
-              Array.Copy(spcr.ReadSectorComplete(sci, (byte)selectorSector.Value, password), 54, AAFF, 6, 4);
-              spcr.WriteBlock(sci, (byte)selectorSector.Value, 3, password, AAFF);
+              Array.Copy(reader.ReadSectorComplete(cardInfo, (byte)selectorSector.Value, password), 54, trailer, 6, 4);
+              reader.WriteBlock(cardInfo, (byte)selectorSector.Value, 3, password, trailer);
             }
             // Shows the first selectable block, which is 1 for sector 0 and 0 otherwise.
             byte changeDisplayBlock = 0;
@@ -504,7 +503,7 @@ namespace IxreTix {
           else {
             MessageBox.Show(IxreTix.localization.strings.TarjetaNoEncontrada);
             this.Cursor = Cursors.Arrow;
-            spcr.Close();
+            reader.Close();
             return;
           }
 
@@ -523,7 +522,7 @@ namespace IxreTix {
         }
       }
       this.Cursor = Cursors.Arrow;
-      spcr.Close();
+      reader.Close();
     }
 
     /// <summary>
@@ -572,8 +571,8 @@ namespace IxreTix {
 
     private void Mifare1KEditor_Load(object sender, EventArgs e) {
       // The reader name is shown in the title only when one was given to the constructor.
-      if (spcr.ReaderName != null && spcr.ReaderName != "") {
-        this.Text = this.Text + " [" + spcr.ReaderName + "]";
+      if (reader.ReaderName != null && reader.ReaderName != "") {
+        this.Text = this.Text + " [" + reader.ReaderName + "]";
       }
     }
 
@@ -872,7 +871,7 @@ namespace IxreTix {
       resources.ApplyResources(this.btnEscribirBloque, "btnEscribirBloque");
       this.btnEscribirBloque.Name = "btnEscribirBloque";
       this.btnEscribirBloque.UseVisualStyleBackColor = true;
-      this.btnEscribirBloque.Click += new EventHandler(this.button2_Click);
+      this.btnEscribirBloque.Click += new EventHandler(this.btnEscribirBloque_Click);
       // 
       // groupBox1
       // 

@@ -10,26 +10,26 @@ namespace TextBoxUtils
 
         public static readonly CharPoint Empty = new CharPoint();
 
-        private int l;
-        private int c;
+        private int line;
+        private int charPosition;
 
-        public CharPoint(int l, int c)
+        public CharPoint(int line, int charPosition)
         {
-            this.l = l;
-            this.c = c;
+            this.line = line;
+            this.charPosition = charPosition;
         }
 
         public override string ToString()
         {
-            return string.Format("{{L={0}, C={1}}}", l, c);
+            return string.Format("{{L={0}, C={1}}}", line, charPosition);
         }
 
         /// <summary>
         /// Fields hold one-based values; Line and CharPosition convert back to zero-based, so Empty
         /// (0,0) reports -1 for both.
         /// </summary>
-        public int Line { get { return this.l - 1; } }
-        public int CharPosition { get { return this.c - 1; } }
+        public int Line { get { return this.line - 1; } }
+        public int CharPosition { get { return this.charPosition - 1; } }
     }
 
     public class ExtMaskedTextBox : MaskedTextBox

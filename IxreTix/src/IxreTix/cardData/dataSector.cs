@@ -31,7 +31,7 @@ namespace IxreTix.cardData
         private Panel panel1;
         private Label dataLabel;
         private ToolStripMenuItem menuHex;
-        private ToolTip tipi;
+        private ToolTip toolTip;
         #endregion
 
         #region Constructor
@@ -149,7 +149,7 @@ namespace IxreTix.cardData
             }
         
             // The label truncates with an ellipsis, so the tooltip carries the full text.
-            this.tipi.SetToolTip(this.dataLabel, this.dataLabel.Text);
+            this.toolTip.SetToolTip(this.dataLabel, this.dataLabel.Text);
         }
 
         /// <summary>
@@ -223,7 +223,7 @@ namespace IxreTix.cardData
             this.menuPassword = new ToolStripMenuItem();
             this.panel1 = new Panel();
             this.dataLabel = new Label();
-            this.tipi = new ToolTip(this.components);
+            this.toolTip = new ToolTip(this.components);
             this.fondo.SuspendLayout();
             this.contextMenuStrip1.SuspendLayout();
             this.panel1.SuspendLayout();
@@ -236,7 +236,7 @@ namespace IxreTix.cardData
             resources.ApplyResources(this.sector, "sector");
             this.sector.ForeColor = Color.Black;
             this.sector.Name = "sector";
-            this.tipi.SetToolTip(this.sector, resources.GetString("sector.ToolTip"));
+            this.toolTip.SetToolTip(this.sector, resources.GetString("sector.ToolTip"));
             // 
             // fondo
             // 
@@ -249,7 +249,7 @@ namespace IxreTix.cardData
             this.fondo.Controls.Add(this.sector);
             this.fondo.Font = null;
             this.fondo.Name = "fondo";
-            this.tipi.SetToolTip(this.fondo, resources.GetString("fondo.ToolTip"));
+            this.toolTip.SetToolTip(this.fondo, resources.GetString("fondo.ToolTip"));
             // 
             // Opciones
             // 
@@ -259,7 +259,7 @@ namespace IxreTix.cardData
             this.Opciones.BackgroundImage = null;
             this.Opciones.FlatAppearance.BorderSize = 0;
             this.Opciones.Name = "Opciones";
-            this.tipi.SetToolTip(this.Opciones, resources.GetString("Opciones.ToolTip"));
+            this.toolTip.SetToolTip(this.Opciones, resources.GetString("Opciones.ToolTip"));
             this.Opciones.UseVisualStyleBackColor = false;
             this.Opciones.Click += new EventHandler(this.Opciones_Click);
             // 
@@ -276,7 +276,7 @@ namespace IxreTix.cardData
             this.contextMenuStrip1.Name = "contextMenuStrip1";
             this.contextMenuStrip1.ShowCheckMargin = true;
             this.contextMenuStrip1.ShowImageMargin = false;
-            this.tipi.SetToolTip(this.contextMenuStrip1, resources.GetString("contextMenuStrip1.ToolTip"));
+            this.toolTip.SetToolTip(this.contextMenuStrip1, resources.GetString("contextMenuStrip1.ToolTip"));
             // 
             // menuHex
             // 
@@ -312,7 +312,7 @@ namespace IxreTix.cardData
             this.panel1.Font = null;
             this.panel1.ForeColor = SystemColors.ControlText;
             this.panel1.Name = "panel1";
-            this.tipi.SetToolTip(this.panel1, resources.GetString("panel1.ToolTip"));
+            this.toolTip.SetToolTip(this.panel1, resources.GetString("panel1.ToolTip"));
             // 
             // dataLabel
             // 
@@ -322,7 +322,7 @@ namespace IxreTix.cardData
             this.dataLabel.AutoEllipsis = true;
             this.dataLabel.Font = null;
             this.dataLabel.Name = "dataLabel";
-            this.tipi.SetToolTip(this.dataLabel, resources.GetString("dataLabel.ToolTip"));
+            this.toolTip.SetToolTip(this.dataLabel, resources.GetString("dataLabel.ToolTip"));
             this.dataLabel.UseCompatibleTextRendering = true;
             this.dataLabel.UseMnemonic = false;
             this.dataLabel.Click += new EventHandler(this.dataLabel_Click);
@@ -339,7 +339,7 @@ namespace IxreTix.cardData
             this.Controls.Add(this.fondo);
             this.Font = null;
             this.Name = "dataSector";
-            this.tipi.SetToolTip(this, resources.GetString("$this.ToolTip"));
+            this.toolTip.SetToolTip(this, resources.GetString("$this.ToolTip"));
             this.fondo.ResumeLayout(false);
             this.fondo.PerformLayout();
             this.contextMenuStrip1.ResumeLayout(false);

@@ -76,8 +76,7 @@ namespace IxreTix.controls
         /// </summary>
         private void SetEWTJ680Info(EWTJ680CardInfo eWTJ680CardInfo)
         {
-            Font font = display.Font;
-            Font font2 = new Font(display.Font, FontStyle.Bold);
+            Font boldFont = new Font(display.Font, FontStyle.Bold);
             Font selectionFont = new Font(display.Font, FontStyle.Regular);
             display.SelectionFont = selectionFont;
             // The Info line is skipped when CardType is null or empty, which leaves the UID on the
@@ -87,7 +86,7 @@ namespace IxreTix.controls
                 display.AppendText("Info:" + eWTJ680CardInfo.CardType);
                 display.AppendText(Environment.NewLine);
             }
-            display.SelectionFont = font2;
+            display.SelectionFont = boldFont;
             display.AppendText("UID: ");
             // The serial number uses the application-scoped USNBaseFormat and USNReverseMode
             // settings, which default to "HEX" and false.
@@ -100,8 +99,7 @@ namespace IxreTix.controls
         /// </summary>
         private void SetLGM2200Info(LGM2200CardInfo lGM2200CardInfo)
         {
-            Font font = display.Font;
-            Font font2 = new Font(display.Font, FontStyle.Bold);
+            Font boldFont = new Font(display.Font, FontStyle.Bold);
             Font selectionFont = new Font(display.Font, FontStyle.Regular);
             display.SelectionFont = selectionFont;
             if (lGM2200CardInfo.CardType != null && lGM2200CardInfo.CardType != "")
@@ -109,7 +107,7 @@ namespace IxreTix.controls
                 display.AppendText("Info:" + lGM2200CardInfo.CardType);
                 display.AppendText(Environment.NewLine);
             }
-            display.SelectionFont = font2;
+            display.SelectionFont = boldFont;
             display.AppendText("UID: ");
             string formattedUSN = lGM2200CardInfo.getFormattedUSN(IxreTix.Properties.Settings.Default.USNBaseFormat, IxreTix.Properties.Settings.Default.USNReverseMode, 0);
             display.AppendText(formattedUSN);
@@ -120,8 +118,7 @@ namespace IxreTix.controls
         /// </summary>
         private void SetLGM4200Info(LGM4200CardInfo lGM4200CardInfo)
         {
-            Font font = display.Font;
-            Font font2 = new Font(display.Font, FontStyle.Bold);
+            Font boldFont = new Font(display.Font, FontStyle.Bold);
             Font selectionFont = new Font(display.Font, FontStyle.Regular);
             display.SelectionFont = selectionFont;
             if (lGM4200CardInfo.CardType != null && lGM4200CardInfo.CardType != "")
@@ -129,7 +126,7 @@ namespace IxreTix.controls
                 display.AppendText("Info:" + lGM4200CardInfo.CardType);
                 display.AppendText(Environment.NewLine);
             }
-            display.SelectionFont = font2;
+            display.SelectionFont = boldFont;
             display.AppendText("UID: ");
             string formattedUSN = lGM4200CardInfo.getFormattedUSN(IxreTix.Properties.Settings.Default.USNBaseFormat, IxreTix.Properties.Settings.Default.USNReverseMode, 0);
             display.AppendText(formattedUSN);
@@ -142,8 +139,8 @@ namespace IxreTix.controls
         private void SetLGM6600Info(LGM6600CardInfo info)
         {
             Font font = display.Font;
-            Font font2 = new Font(display.Font, FontStyle.Bold);
-            display.SelectionFont = font2;
+            Font boldFont = new Font(display.Font, FontStyle.Bold);
+            display.SelectionFont = boldFont;
             display.AppendText("UID: ");
             display.SelectionFont = font;
             string formattedUSN = info.getFormattedUSN(IxreTix.Properties.Settings.Default.USNBaseFormat, IxreTix.Properties.Settings.Default.USNReverseMode, 0);
@@ -158,13 +155,13 @@ namespace IxreTix.controls
         private void SetSpringCardInfo(SpringCardInfo info)
         {
             Font font = display.Font;
-            Font font2 = new Font(display.Font, System.Drawing.FontStyle.Bold);
-            display.SelectionFont = font2;
+            Font boldFont = new Font(display.Font, System.Drawing.FontStyle.Bold);
+            display.SelectionFont = boldFont;
             display.AppendText(IxreTix.localization.strings.InfoTipoTarjeta + " ");
             display.SelectionFont = font;
             display.AppendText(info.CardType);
             display.AppendText(Environment.NewLine);
-            display.SelectionFont = font2;
+            display.SelectionFont = boldFont;
             // The serial-number label comes from the card info's UIField rather than a fixed
             // "UID".
             display.AppendText(info.UIField + ": ");
@@ -174,19 +171,19 @@ namespace IxreTix.controls
             if (info.MIFAREType == SpringCardInfo.SpringCardMIFAREType.Mifare_Classic)
             {
                 display.AppendText(Environment.NewLine);
-                display.SelectionFont = font2;
+                display.SelectionFont = boldFont;
                 display.AppendText("ATQ: ");
                 display.SelectionFont = font;
                 display.AppendText(info.ATQString);
                 display.AppendText(Environment.NewLine);
-                display.SelectionFont = font2;
+                display.SelectionFont = boldFont;
                 display.AppendText("SAK : ");
                 display.SelectionFont = font;
                 display.AppendText(info.SAKString);
                 if (info.IsTCL)
                 {
                     display.AppendText(Environment.NewLine);
-                    display.SelectionFont = font2;
+                    display.SelectionFont = boldFont;
                     display.AppendText("ATS: ");
                     display.SelectionFont = font;
                     display.AppendText(info.ATSString);
@@ -196,7 +193,7 @@ namespace IxreTix.controls
             else if (info.MIFAREType == SpringCardInfo.SpringCardMIFAREType.Mifare_Plus)
             {
                 display.AppendText(Environment.NewLine);
-                display.SelectionFont = font2;
+                display.SelectionFont = boldFont;
                 // MIFARE Plus gets no SAK line, and the ATQ value follows the localized full-ATQ
                 // label.
                 display.AppendText(IxreTix.localization.strings.InfoFullAtq + " ");
@@ -205,7 +202,7 @@ namespace IxreTix.controls
                 if (info.IsTCL)
                 {
                     display.AppendText(Environment.NewLine);
-                    display.SelectionFont = font2;
+                    display.SelectionFont = boldFont;
                     display.AppendText("ATS: ");
                     display.SelectionFont = font;
                     display.AppendText(info.ATSString);
@@ -218,8 +215,7 @@ namespace IxreTix.controls
         /// </summary>
         private void SetSpringCardPCSCInfo(SpringCardspecificPCSCInfo info)
         {
-            Font font = display.Font;
-            Font font2 = new Font(display.Font, System.Drawing.FontStyle.Bold);
+            Font boldFont = new Font(display.Font, System.Drawing.FontStyle.Bold);
             Font selectionFont = new Font(display.Font, System.Drawing.FontStyle.Regular);
             display.SelectionFont = selectionFont;
             if (info.CardType != null && info.CardType != "")
@@ -227,7 +223,7 @@ namespace IxreTix.controls
                 display.AppendText("Info:" + info.CardType);
                 display.AppendText(Environment.NewLine);
             }
-            display.SelectionFont = font2;
+            display.SelectionFont = boldFont;
             display.AppendText("UID: ");
             string formattedUSN = info.getFormattedUSN(IxreTix.Properties.Settings.Default.USNBaseFormat, IxreTix.Properties.Settings.Default.USNReverseMode, 0);
             display.AppendText(formattedUSN);
@@ -238,8 +234,7 @@ namespace IxreTix.controls
         /// </summary>
         private void SetGenericPCSCInfo(GenericPCSCardInfo info)
         {
-            Font font = display.Font;
-            Font font2 = new Font(display.Font, FontStyle.Bold);
+            Font boldFont = new Font(display.Font, FontStyle.Bold);
             Font selectionFont = new Font(display.Font, FontStyle.Regular);
             display.SelectionFont = selectionFont;
             if (info.CardType != null && info.CardType != "")
@@ -247,7 +242,7 @@ namespace IxreTix.controls
                 display.AppendText("Info:" + info.CardType);
                 display.AppendText(Environment.NewLine);
             }
-            display.SelectionFont = font2;
+            display.SelectionFont = boldFont;
             display.AppendText("UID: ");
             string formattedUSN = info.getFormattedUSN(IxreTix.Properties.Settings.Default.USNBaseFormat, IxreTix.Properties.Settings.Default.USNReverseMode, 0);
             display.AppendText(formattedUSN);
