@@ -156,11 +156,11 @@ namespace ImageProcessing
 	}
 
 	/// <summary>The resize dialog: the image's new width and height.</summary>
-	public class InsertTextForm1 : DataForm
+	public class ResizeForm : DataForm
 	{
 		private readonly NumericUpDown width, height;
 
-		public InsertTextForm1() : base("Cambiar tamaño")
+		public ResizeForm() : base("Cambiar tamaño")
 		{
 			width = Number("Ancho", 1, 20000);
 			height = Number("Alto", 1, 20000);

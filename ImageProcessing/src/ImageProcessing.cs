@@ -134,7 +134,7 @@ namespace ImageProcessing
 
 		private void menuItemResize2_Click(object sender, System.EventArgs e)
 		{
-			InsertTextForm1 frmResize=new InsertTextForm1();
+			ResizeForm frmResize=new ResizeForm();
 			frmResize.NewWidth=imageHandler.CurrentBitmap.Width;
 			frmResize.NewHeight=imageHandler.CurrentBitmap.Height;
 			if(frmResize.ShowDialog()==DialogResult.OK)

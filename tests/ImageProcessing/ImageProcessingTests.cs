@@ -203,7 +203,7 @@ namespace Tests.ImageProcessing
         [Fact]
         public void ResizeTakesTheSizeFromItsDialog()
         {
-            WhenOpen<InsertTextForm1>(f => { f.NewWidth = 5; f.NewHeight = 7; });
+            WhenOpen<ResizeForm>(f => { f.NewWidth = 5; f.NewHeight = 7; });
             Assert.Equal(new Size(5, 7), Edit(Picture(Orange, Orange), d => Click(d, "menuItemResize2")).Size);
         }
 
